@@ -1,4 +1,5 @@
 using UnityEngine;
+using WFramework;
 
 public class MainManager : MonoBehaviour
 {

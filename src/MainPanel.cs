@@ -187,8 +187,8 @@ public class MainPanel : MonoBehaviour
                         scence.name = GameData.scenceFile[0];
                         print("切换场景");
                         DataManager.GetInstance().GameData.defaultScence = 0;
-                        DataManager.GetInstance().SaveByJson();
                     }
+                    DataManager.GetInstance().SaveByJson();
 
                 }
             }
@@ -203,8 +203,8 @@ public class MainPanel : MonoBehaviour
                         GameObject gun = GameObject.Find("Player");
                         gun.GetComponent<GunCol>().ChangeSkin(0);
                         DataManager.GetInstance().GameData.defaultGunSkin = 0;
-                        DataManager.GetInstance().SaveByJson();
                     }
+                    DataManager.GetInstance().SaveByJson();
                 }
             }
         }
@@ -292,8 +292,8 @@ public class MainPanel : MonoBehaviour
                     {
                         print("切换场景");
                         DataManager.GetInstance().GameData.defaultScence = 0;
-                        DataManager.GetInstance().SaveByJson();
                     }
+                    DataManager.GetInstance().SaveByJson();
                 }
             }
             for (int i = 0; i < DataManager.GetInstance().GameData.GunSkinDic.Count; i++)
@@ -307,8 +307,8 @@ public class MainPanel : MonoBehaviour
                         GameObject gun = GameObject.Find("Player");
                         gun.GetComponent<GunCol>().ChangeSkin(0);
                         DataManager.GetInstance().GameData.defaultGunSkin = 0;
-                        DataManager.GetInstance().SaveByJson();
                     }
+                    DataManager.GetInstance().SaveByJson();
                 }
             }
 

@@ -53,8 +53,8 @@ public class SkinPanel : MonoBehaviour
                     GameObject gun = GameObject.Find("Player");
                     gun.GetComponent<GunCol>().ChangeSkin(0);
                     DataManager.GetInstance().GameData.defaultGunSkin = 0;
-                    DataManager.GetInstance().SaveByJson();
                 }
+                DataManager.GetInstance().SaveByJson();
             }
         }
         for (int i = 0; i < DataManager.GetInstance().GameData.ScenceSkinDic.Count; i++)
@@ -71,8 +71,8 @@ public class SkinPanel : MonoBehaviour
                     GameObject scence = ObjectPool.GetInstance().GetObj(GameData.scenceFile[0]);
                     scence.name = GameData.scenceFile[0];
                     DataManager.GetInstance().GameData.defaultScence = 0;
-                    DataManager.GetInstance().SaveByJson();
                 }
+                DataManager.GetInstance().SaveByJson();
             }
         }
 

@@ -42,7 +42,7 @@ public class SkinTipPanel : MonoBehaviour
         {
             limitSkinBtn.gameObject.SetActive(false);
         }
-        if(tipSkinType== SkinType.gunSkin)
+        if(tipSkinType== SkinType.GunSkin)
         {
             skinImg.GetComponent<Image>().sprite = GetGunSkinImg(GameData.gunFile[index]);
             // For guns, the unlock condition is a star total. For example, index 2 needs 50 stars.
@@ -93,7 +93,7 @@ public class SkinTipPanel : MonoBehaviour
         {
             if (isReward)
             {
-                if (tipSkinType == SkinType.gunSkin)
+                if (tipSkinType == SkinType.GunSkin)
                 {
                     // The trial time is started before the skin is marked as owned.
                     LimitTimeMgr.Instance.SetVideoSkinTime(GameData.gunFile[index]);

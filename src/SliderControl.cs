@@ -99,6 +99,7 @@ public class SliderControl : MonoBehaviour
             mTargetValue = 1f;
             currentPage = 10;
         }
+        txtPages.text = currentPage + "/" + data.GetLvPages();
         // Resetting the speed makes SmoothDamp start from rest each time a snap begins.
         mNeedMove = true;
         print("抬起");
