@@ -109,7 +109,8 @@ static class Game
     internal static string Text(string path) => Get(path).GetComponent<Text>().text;
     internal static Image Image(string path) => Get(path).GetComponent<Image>();
     internal static int Count(string line) => Out.ToString().Split('\n').Count(l => l.TrimEnd() == line);
-    internal static AudioSource Bg => UnityEngine.Object.FindObjectOfType<MusicMgr>().GetComponent<AudioSource>();
+    /// <summary>MusicMgr's sources: the music's first, then the effects'.</summary>
+    internal static AudioSource Bg => Get("MusicMgr").components.OfType<AudioSource>().First();
     internal static AudioSource Effect => Get("MusicMgr").components.OfType<AudioSource>().Last();
 
     /// <summary>Hides and shows the main menu again, as coming back from a game would.</summary>
