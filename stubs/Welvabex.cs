@@ -112,7 +112,11 @@ namespace welvabex
 
         static JsonObject Read() => File.Exists(StorePath) ? JsonNode.Parse(File.ReadAllText(StorePath)).AsObject() : new JsonObject();
         static JsonArray Players(JsonObject store, string mode) => store[mode] as JsonArray ?? (JsonArray)(store[mode] = new JsonArray());
-        static JsonObject Self(JsonObject store, string mode) => Players(store, mode).OfType<JsonObject>().FirstOrDefault(p => (string)p["userId"] == SelfId);
+        static JsonObject Self(JsonObject store, string mode)
+        {
+            string self = SelfId;
+            return Players(store, mode).OfType<JsonObject>().FirstOrDefault(p => (string)p["userId"] == self);
+        }
 
         static void Store(string mode, UserInfo info, bool onlyIfNone)
         {
@@ -177,7 +181,11 @@ namespace welvabex
 
         /// <summary>The list of the last update, null before the first.</summary>
         public static List<RankItem> getRankInfo(string mode, string type) => ranks.TryGetValue(mode + "/" + type, out List<RankItem> list) ? list : null;
-        static RankItem SelfItem(string mode, string type) => getRankInfo(mode, type)?.FirstOrDefault(r => r.userId == SelfId);
+        static RankItem SelfItem(string mode, string type)
+        {
+            string self = SelfId;
+            return getRankInfo(mode, type)?.FirstOrDefault(r => r.userId == self);
+        }
         public static int getSelfRankId(string mode, string type) => SelfItem(mode, type)?.rankId ?? 0;
         public static string getSelfRankScore(string mode, string type) => SelfItem(mode, type)?.score ?? "0";
     }
