@@ -115,11 +115,20 @@ public class GameLoder : MonoBehaviour
         }
         else
         {
-            ResultObj obj = JsonConvert.DeserializeObject<ResultObj>(getData.text);
+            ResultObj obj;
+            try
+            {
+                obj = JsonConvert.DeserializeObject<ResultObj>(getData.text);
+            }
+            catch (JsonException e)
+            {
+                Debug.Log(e.Message);
+                obj = new ResultObj();
+            }
             Debug.Log(obj.data);
 
-            // Only "1" turns the red packet on. "0", any other value, and a failed request all
-            // leave it off.
+            // Only "1" turns the red packet on. "0", any other value, a body that is not JSON and
+            // a failed request all leave it off.
             if (obj.data == "0")
             {
                 isOpenRedPacket = false;

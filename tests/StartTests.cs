@@ -49,6 +49,17 @@ public class StartTests
     }
 
     [Fact]
+    public void SwitchBodyThatIsNotJsonLeavesRedPacketsOffAndSceneStillOpens()
+    {
+        Game.NewSave();
+        Directory.CreateDirectory(Path.Combine(Game.DataPath, "lwgame"));
+        File.WriteAllText(Path.Combine(Game.DataPath, "lwgame", "get_game_switch"), "<html>502 Bad Gateway</html>");
+        Game.Launch("1", () => Environment.SetEnvironmentVariable("UNITY_URL_MAP", Program.SwitchHost + "=file://" + Game.DataPath));
+        Assert.False(GameLoder.isOpenRedPacket);
+        Assert.True(Game.Shown("Canvas/MainPanel"));
+    }
+
+    [Fact]
     public void InitBehindSignatureCheckStartsSdkAdsAndRank()
     {
         Game.NewSave();
