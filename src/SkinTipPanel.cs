@@ -76,8 +76,8 @@ public class SkinTipPanel : MonoBehaviour
         this.gameObject.SetActive(false);
     }
     /// <summary>
-    /// Background music is stopped only when the ad really opens. It is restarted only after a
-    /// rewarded close.
+    /// Background music is stopped only when the ad really opens. It is restarted when the ad
+    /// closes, rewarded or not.
     /// </summary>
     void GetLimitTimeSkinByVideo()
     {
@@ -112,9 +112,9 @@ public class SkinTipPanel : MonoBehaviour
                     Grids.transform.GetChild(index).GetChild(3).gameObject.SetActive(false);
                     Grids.transform.GetChild(index).GetComponent<SkinItemCol>().ChooseCurrentSceneSkin();
                 }
-                MonoSingleton<MusicMgr>.Instance.StartBgMusic();
                 gameObject.SetActive(false);
             }
+            MonoSingleton<MusicMgr>.Instance.StartBgMusic();
         };
         welvabex.LyAds.openAd("skin_try", openAdResultCallback, onAdCloseCallback);
     }

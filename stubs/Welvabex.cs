@@ -67,17 +67,21 @@ namespace welvabex
 
     public static class LyAds
     {
+        /// <summary>Whether the player watches the ad to its end; only a test sets it to false.</summary>
+        internal static bool watched = true;
+
         public static bool isAdReady(string placement) => true;
 
-        /// <summary>Plays a stand-in ad: the result at once, the rewarded close in the next frame.</summary>
+        /// <summary>Plays a stand-in ad: the result at once, the close in the next frame.</summary>
         public static void openAd(string placement, OpenAdResultCallback onResult, OnAdCloseCallback onClose = null)
         {
             Console.WriteLine("[ad] " + placement + " playing");
             onResult?.Invoke(true);
+            bool rewarded = watched;
             Engine.Post(() =>
             {
-                Console.WriteLine("[ad] " + placement + " closed, rewarded");
-                onClose?.Invoke(true);
+                Console.WriteLine("[ad] " + placement + " closed, " + (rewarded ? "rewarded" : "not rewarded"));
+                onClose?.Invoke(rewarded);
             });
         }
     }

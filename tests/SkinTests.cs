@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using welvabex;
 using Xunit;
 
 public class SkinTests
@@ -113,6 +114,14 @@ public class SkinTests
         OpenSkins();
         Game.Click(Item(2));
         Game.Run(0.1f);
+        LyAds.watched = false;
+        Game.Click("Canvas/SkinTipPanel/limitSkinBtn");
+        Game.Run(0.05f);
+        Assert.True(Game.Bg.isPlaying);
+        Assert.True(Game.Shown("Canvas/SkinTipPanel"));
+        Assert.False(DataManager.GetInstance().GameData.GunSkinDic["gunSkin3"]);
+
+        LyAds.watched = true;
         Game.Click("Canvas/SkinTipPanel/limitSkinBtn");
         Assert.False(Game.Bg.isPlaying);
         Game.Run(0.05f);
