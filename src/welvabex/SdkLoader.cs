@@ -38,8 +38,10 @@ namespace welvabex
         {
             // LyThread must be ready before native code can request a dispatch.
             LyThread.init();
-            // Registered before native init so requests made during init have a handler.
-            Welvabex_SdkLoader_setRequestAppThreadFunc(CRequestAppThreadFunc);
+            // Registered before native init so requests made during init have a handler. The field
+            // keeps the delegate alive for as long as native code may call it.
+            cRequestAppThreadFunc = CRequestAppThreadFunc;
+            Welvabex_SdkLoader_setRequestAppThreadFunc(cRequestAppThreadFunc);
             Welvabex_SdkLoader_init();
             LyCrash.init();
         }
