@@ -378,7 +378,7 @@ public class MainPanel : MonoBehaviour
 
         // Load target image as sprite from www texture, set image size
         Texture2D iconTexture = targetFile.texture;
-        Sprite iconSprite = Sprite.Create(targetFile.texture, new Rect(0, 0, iconTexture.width, iconTexture.height), new Vector2(0.5f, 0.5f));
+        Sprite iconSprite = Sprite.Create(iconTexture, new Rect(0, 0, iconTexture.width, iconTexture.height), new Vector2(0.5f, 0.5f));
         Image iconImage = button.GetComponent<Image>();
         iconImage.sprite = iconSprite;
         iconImage.SetNativeSize();
