@@ -56,9 +56,9 @@ public class DataManager
             userInfo = value;
             try
             {
-                GameRank.submitUserInfo(mode_id, userInfo, delegate (int retcode0)
+                GameRank.submitUserInfo(mode_id, userInfo, delegate (int retCode)
                 {
-                    if (retcode0 == 0)
+                    if (retCode == 0)
                     {
                         Debug.Log("submit USER INFO SUCCESS" + "\n" + "UserInfo: User_id: " + userInfo.userId + " User_name: " + userInfo.userName + " Sex: "
                 + userInfo.sex + " Head_id: " + userInfo.headImgUrl + " Score: " + userInfo.score_all + " Score_week: " + userInfo.score_week + " Diamonds: "

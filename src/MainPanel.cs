@@ -243,19 +243,19 @@ public class MainPanel : MonoBehaviour
     private void ActNewScence()
     {
         //移除当前场景
-        GameObject myDOTScence = GameObject.FindGameObjectWithTag("scence");
-        if (myDOTScence != null)
+        GameObject myscence = GameObject.FindGameObjectWithTag("scence");
+        if (myscence != null)
         {
             // Comparing by name depends on every pooled scene being renamed to its file name after
             // GetObj.
-            if (myDOTScence.name == GameData.scenceFile[DataManager.GetInstance().GameData.defaultScence])
+            if (myscence.name == GameData.scenceFile[DataManager.GetInstance().GameData.defaultScence])
             {
                 print("回到主界面 切换失败，正在使用此场景");
             }
             else
             {
                 //回收，拿去预制体
-                ObjectPool.GetInstance().RecycleGameBoj(myDOTScence);
+                ObjectPool.GetInstance().RecycleGameBoj(myscence);
                 
                 GameObject scence = ObjectPool.GetInstance().GetObj(GameData.scenceFile[DataManager.GetInstance().GameData.defaultScence]);
                 scence.name = GameData.scenceFile[DataManager.GetInstance().GameData.defaultScence];

@@ -129,9 +129,9 @@ public class SetPanel : MonoBehaviour
             info.headImgUrl = 1 + "";
         }
         // Only a return code of 0 shows a success toast; other codes do nothing.
-        GameRank.submitUserInfo(DataManager.GetInstance().mode_id,info, delegate (int retcode0)
+        GameRank.submitUserInfo(DataManager.GetInstance().mode_id,info, delegate (int retCode)
         {
-            if (retcode0 == 0)
+            if (retCode == 0)
             {
                 Debug.Log("submit USER INFO SUCCESS");
                 LyGames.showToast("设置成功");
