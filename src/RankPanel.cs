@@ -114,8 +114,7 @@ public class RankPanel : MonoBehaviour
 
     private Sprite GetImage(string path)
     {
-        Sprite sprite = Resources.Load<Sprite>("Prefabs/UI/UIIcon/" + path);
-        return sprite;
+        return Resources.Load<Sprite>("Prefabs/UI/UIIcon/" + path);
     }
     private void Start()
     {

@@ -31,8 +31,7 @@ public class RedPacketPanelCol : MonoBehaviour
         // The close button grows from zero to full size over 2 seconds. SetUpdate(true) keeps this
         // running even when timeScale is 0.
         btnClose.transform.localScale = Vector3.zero;
-       Tweener tweener =  btnClose.transform.DOScale(Vector3.one, 2f).SetEase(Ease.InExpo);
-        tweener.SetUpdate(true);
+        btnClose.transform.DOScale(Vector3.one, 2f).SetEase(Ease.InExpo).SetUpdate(true);
     }
 
     private void BtnClose()

@@ -91,8 +91,7 @@ public class SetPanel : MonoBehaviour
     {
         // A name flagged as a bad word keeps the panel open and nothing is saved; an empty name is
         // refused as well.
-        bool BadName = LyGames.isBadWord(nameField.text);
-        if (BadName)
+        if (LyGames.isBadWord(nameField.text))
         {
             LyGames.showToast("昵称包含非法字符");
         }
